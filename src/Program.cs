@@ -27,7 +27,7 @@ namespace EvneTec
                 // The constructor throws if nothing accepts a connection on this port. That
                 // exception is the only path that starts the tool.
                 TcpClient tcpClient = new TcpClient("127.0.0.1", 31001);
-                Byte[] sendBytes = new Byte[Encoding.ASCII.GetByteCount("Hello")];
+                Byte[] sendBytes = Encoding.ASCII.GetBytes("Hello");
                 NetworkStream stream = tcpClient.GetStream();
                 stream.Write(sendBytes, 0, sendBytes.Length);
                 stream.Close();

@@ -2,6 +2,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace EvneTec
@@ -61,6 +64,28 @@ namespace EvneTec
             Assert.Equal(0, RunLauncher(empty.FullName));
             empty.Delete();
             Assert.Empty(Tools());
+        }
+
+        [Fact]
+        public async Task SendsHelloToTheListener()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 31001);
+            listener.Start();
+            try
+            {
+                Task<TcpClient> accepted = listener.AcceptTcpClientAsync();
+                Assert.Equal(0, RunLauncher(Folder));
+                using (TcpClient client = await accepted.WaitAsync(TimeSpan.FromSeconds(10)))
+                {
+                    client.ReceiveTimeout = 10000;
+                    Assert.Equal("Hello", new StreamReader(client.GetStream()).ReadToEnd());
+                }
+                Assert.Empty(Tools());
+            }
+            finally
+            {
+                listener.Stop();
+            }
         }
     }
 }
