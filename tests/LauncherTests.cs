@@ -53,7 +53,7 @@ namespace EvneTec
             finally
             {
                 tool.Kill();
-                tool.WaitForExit();
+                tool.WaitForExit(15000);
             }
         }
 
