@@ -37,7 +37,7 @@ namespace EvneTec
             {
                 var currentPath = Assembly.GetEntryAssembly().Location;
                 var exeName = currentPath.Split('\\').Last();
-                var currentDir = currentPath.Replace(exeName, string.Empty);
+                var currentDir = currentPath.Remove(currentPath.Length - exeName.Length);
                 try
                 {
                     Process process = new Process();
@@ -69,8 +69,10 @@ namespace EvneTec
                         process.StartInfo = info;
                         process.Start();
                     }
-                    catch
+                    catch (Exception e)
                     {
+                        Console.Error.WriteLine(e.Message);
+                        Environment.ExitCode = 1;
                     }
                 }
             }

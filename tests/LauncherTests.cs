@@ -58,10 +58,10 @@ namespace EvneTec
         }
 
         [Fact]
-        public void ExitsQuietlyWhenNoToolLiesBeside()
+        public void FailsWhenNoToolLiesBeside()
         {
             DirectoryInfo empty = Directory.CreateTempSubdirectory();
-            Assert.Equal(0, RunLauncher(empty.FullName));
+            Assert.Equal(1, RunLauncher(empty.FullName));
             empty.Delete();
             Assert.Empty(Tools());
         }
